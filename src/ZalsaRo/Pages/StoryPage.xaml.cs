@@ -33,10 +33,10 @@ namespace ZalsaRo.Pages
 
         protected void URLSelected(object sender, EventArgs e)
         {
-            var alert = (Alert)((Label)sender).BindingContext;
+            var feedItem = (FeedItem)((Label)sender).BindingContext;
             try
             {
-                Device.OpenUri(new System.Uri(alert.URL));
+                Device.OpenUri(new System.Uri(feedItem.URL));
             }
             catch (Exception) { }
         }

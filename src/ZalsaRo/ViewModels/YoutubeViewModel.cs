@@ -25,10 +25,10 @@ namespace ZalsaRo.ViewModels
 
         public string nextPageToken = "";
 
-        private string apiUrlForChannel = "https://www.googleapis.com/youtube/v3/search?part=id&maxResults=20&channelId=" +
+        private string apiUrlForChannel = Constants.YoutubeBase + "youtube/v3/search?part=id&maxResults=20&channelId=" +
             Constants.YoutubeId + "&key=" + Constants.YoutubeApiKey + "&order=date";
 
-        private string apiUrlForVideosDetails = "https://www.googleapis.com/youtube/v3/videos?part=snippet,statistics&id={0}&key=" + Constants.YoutubeApiKey;
+        private string apiUrlForVideosDetails = Constants.YoutubeBase + "youtube/v3/videos?part=snippet,statistics&id={0}&key=" + Constants.YoutubeApiKey;
 
         private List<FeedItem> _feedItems = new List<FeedItem>();
 

@@ -26,7 +26,8 @@ namespace ZalsaRo.Pages {
                     Password = PasswordEntry.Text,
                     ConfirmPassword = PasswordEntry.Text,
                     FirstName = FirstNameEntry.Text,
-                    LastName = LastNameEntry.Text
+                    LastName = LastNameEntry.Text,
+                    DateOfBirth = DobEntry.Date
                 };
                 StringContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
                 HttpResponseMessage response = await client.PostAsync(uri, content);

@@ -2,7 +2,6 @@ using System;
 
 using Xamarin.Forms;
 using ZalsaRo.Models;
-using ZalsaRo.Popups;
 using ZalsaRo.ViewModels;
 using Plugin.Share;
 using Plugin.GoogleAnalytics;

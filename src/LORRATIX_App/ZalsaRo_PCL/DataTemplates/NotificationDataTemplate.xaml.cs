@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace ZalsaRo.DataTemplates
+{
+    public partial class NotificationDataTemplate : ViewCell
+    {
+        public NotificationDataTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}

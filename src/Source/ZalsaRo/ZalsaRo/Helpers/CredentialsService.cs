@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace StoreCredentials
+{
+    public class CredentialsService : ICredentialsService
+    {
+        private const string UserNameKey = "UserName";
+        private const string PasswordKey = "Password";
+
+        private static IDictionary<string, object> Properties => Application.Current.Properties;
+
+        public string UserName => Properties.ContainsKey(UserNameKey) ? (string)Properties[UserNameKey] : null;
+
+        public void SaveCredentials(string userName, string password)
+        {
+            Properties[UserNameKey] = userName;
+            Properties[PasswordKey] = password;
+        }
+
+        public void DeleteCredentials()
+        {
+            Properties.Remove(UserNameKey);
+            Properties.Remove(PasswordKey);
+        }
+
+        public bool DoCredentialsExist()
+        {
+            return Properties.ContainsKey(UserNameKey) && Properties.ContainsKey(PasswordKey);
+        }
+    }
+}
