@@ -2,13 +2,12 @@
 // Data API v3 (search, videos) and Flickr's REST API (flickr.people.getPublicPhotos).
 // Loopback only. Answers come from the data file and the request; no canned answers.
 using System.Globalization;
-using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Server;
 
-public sealed class ApiServer : IAsyncDisposable
+public sealed class ApiServer
 {
     private WebApplication app;
 
@@ -39,15 +38,9 @@ public sealed class ApiServer : IAsyncDisposable
         return s;
     }
 
-    public async ValueTask DisposeAsync()
-    {
-        await app.StopAsync();
-        await app.DisposeAsync();
-    }
-
     public static async Task Main(string[] args)
     {
-        await using var server = await StartAsync(args.Length > 0 ? int.Parse(args[0]) : 5080, args.Length > 1 ? args[1] : null);
+        var server = await StartAsync(args.Length > 0 ? int.Parse(args[0]) : 5080, args.Length > 1 ? args[1] : null);
         Console.WriteLine("listening on " + server.Address);
         await server.app.WaitForShutdownAsync();
     }
@@ -63,14 +56,12 @@ public sealed class ApiServer : IAsyncDisposable
     private async Task<IResult> Token(HttpRequest request)
     {
         var form = await Form(request);
-        if (form["grant_type"] != "password")
-            return Json(new { error = "unsupported_grant_type" }, 400);
         lock (Data)
         {
             var user = FindUser(form["username"]);
-            if (user == null || (string)user["Password"] != form["password"])
+            if (form["grant_type"] != "password" || user == null || (string)user["Password"] != form["password"])
                 return Json(new { error = "invalid_grant", error_description = "The user name or password is incorrect." }, 400);
-            string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+            string token = Guid.NewGuid().ToString("N");
             return Json(new { access_token = token, token_type = "bearer", expires_in = "1209599", userName = user["Email"] });
         }
     }
@@ -119,7 +110,6 @@ public sealed class ApiServer : IAsyncDisposable
             upload[field] = form.FirstOrDefault(p => p.Key.Trim('"') == field).Value.ToString();
         upload.Add("FileName", fileName);
         upload.Add("Path", path);
-        upload.Add("Length", file.Length);
         lock (Data)
         {
             List("uploads").Add(upload);
@@ -135,7 +125,6 @@ public sealed class ApiServer : IAsyncDisposable
             return Json(new { Message = "DeviceToken is required." }, 400);
         lock (Data)
         {
-            List("tokens").Where(t => (string)t["DeviceToken"] == token).ToList().ForEach(t => t.Remove());
             List("tokens").Add(new JObject { ["DeviceToken"] = token, ["Platform"] = body["Platform"] });
         }
         return Results.Ok();
@@ -150,12 +139,9 @@ public sealed class ApiServer : IAsyncDisposable
         {
             var videos = List("videos").Where(v => (string)v["channelId"] == q["channelId"])
                 .OrderByDescending(v => Date(v["publishedAt"])).ToList();
-            // maxResults defaults to 5 (0..50); the page token is the offset of the page, empty for the first.
-            if (!int.TryParse(q["maxResults"].Count > 0 ? q["maxResults"] : "5", out int max) || max < 0 || max > 50
-                || !int.TryParse(string.IsNullOrEmpty(q["pageToken"]) ? "0" : q["pageToken"], out int offset)
-                || offset < 0 || offset > videos.Count)
-                return YoutubeError(400, "Invalid maxResults or pageToken.");
-            string next = max > 0 && offset + max < videos.Count ? (offset + max).ToString() : null;
+            // the page token is the offset of the page, empty for the first
+            int max = int.Parse(q["maxResults"]), offset = string.IsNullOrEmpty(q["pageToken"]) ? 0 : int.Parse(q["pageToken"]);
+            string next = offset + max < videos.Count ? (offset + max).ToString() : null;
             var items = videos.Skip(offset).Take(max)
                 .Select(v => new { kind = "youtube#searchResult", id = new { kind = "youtube#video", videoId = v["id"] } });
             return Json(new { kind = "youtube#searchListResponse", nextPageToken = next, items });
@@ -184,28 +170,20 @@ public sealed class ApiServer : IAsyncDisposable
     private IResult Flickr(HttpRequest request)
     {
         var q = request.Query;
-        object body;
-        if (string.IsNullOrEmpty(q["api_key"]))
-            body = new { stat = "fail", code = 100, message = "Invalid API Key (Key has invalid format)" };
-        else if (q["method"] != "flickr.people.getPublicPhotos")
-            body = new { stat = "fail", code = 112, message = "Method \"" + q["method"] + "\" not found" };
-        else
-            lock (Data)
+        if (q["method"] != "flickr.people.getPublicPhotos")
+            return Json(new { stat = "fail", code = 112, message = "Method \"" + q["method"] + "\" not found" });
+        lock (Data)
+        {
+            var photo = List("photos").Where(p => (string)p["owner"] == q["user_id"]).Select(p => new
             {
-                var photo = List("photos").Where(p => (string)p["owner"] == q["user_id"]).Select(p => new
-                {
-                    id = p["id"], owner = p["owner"], title = p["title"], dateupload = p["dateupload"],
-                    description = new { _content = p["description"] }, url_m = p["url"]
-                }).ToList();
-                body = new { photos = new { page = 1, pages = 1, perpage = photo.Count, total = photo.Count, photo }, stat = "ok" };
-            }
-        string json = JsonConvert.SerializeObject(body, Settings);
-        if (q["format"] == "json" && q["nojsoncallback"] != "1")
-            return Results.Text("jsonFlickrApi(" + json + ")", "text/javascript");
-        return Results.Text(json, "application/json");
+                id = p["id"], owner = p["owner"], title = p["title"], dateupload = p["dateupload"],
+                description = new { _content = p["description"] }, url_m = p["url"]
+            }).ToList();
+            return Json(new { photos = new { page = 1, pages = 1, perpage = photo.Count, total = photo.Count, photo }, stat = "ok" });
+        }
     }
 
-    private JArray List(string name) => Data[name] as JArray ?? (JArray)(Data[name] = new JArray());
+    private JArray List(string name) => (JArray)Data[name];
 
     private JToken FindUser(string email) =>
         List("users").FirstOrDefault(u => email != null && string.Equals((string)u["Email"], email, StringComparison.OrdinalIgnoreCase));
@@ -213,15 +191,10 @@ public sealed class ApiServer : IAsyncDisposable
     private static bool Active(JToken alert) =>
         Date(alert["StartDateTime"]) <= DateTime.UtcNow && DateTime.UtcNow <= Date(alert["EndDateTime"]);
 
-    // A JavaScript date (new Date(ms since the Unix epoch, UTC)), a JSON date or an ISO string.
-    private static DateTime? Date(JToken token) => token switch
-    {
-        JConstructor { Name: "Date", First: JValue ms } => DateTime.UnixEpoch.AddMilliseconds((double)ms),
-        JValue { Value: DateTime date } => date,
-        JValue { Type: JTokenType.String } text when DateTime.TryParse((string)text, CultureInfo.InvariantCulture,
-            DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var parsed) => parsed,
-        _ => null
-    };
+    // a JavaScript date (new Date(ms since the Unix epoch, UTC)) or an ISO string
+    private static DateTime? Date(JToken token) => token is JConstructor date
+        ? DateTime.UnixEpoch.AddMilliseconds((double)date.First)
+        : token == null ? null : DateTime.Parse((string)token, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
 
     private static async Task<IFormCollection> Form(HttpRequest request) =>
         request.HasFormContentType ? await request.ReadFormAsync() : FormCollection.Empty;
@@ -238,9 +211,7 @@ public sealed class ApiServer : IAsyncDisposable
         }
     }
 
-    private static IResult NoKey() => YoutubeError(403, "The request is missing a valid API key.");
-
-    private static IResult YoutubeError(int code, string message) => Json(new { error = new { code, message } }, code);
+    private static IResult NoKey() => Json(new { error = new { code = 403, message = "The request is missing a valid API key." } }, 403);
 
     private static IResult Json(object value, int status = 200) =>
         Results.Text(JsonConvert.SerializeObject(value, Settings), "application/json", null, status);

@@ -160,7 +160,7 @@ namespace Xamarin.Forms
         public event EventHandler<FocusEventArgs> Focused;
         public bool Focus()
         {
-            Focused?.Invoke(this, new FocusEventArgs(this, true));
+            Focused?.Invoke(this, new FocusEventArgs());
             return true;
         }
     }
@@ -226,9 +226,9 @@ namespace Xamarin.Forms
             get => text;
             set
             {
-                var old = text;
+                if (text == value) return;
                 text = value;
-                if (old != value) TextChanged?.Invoke(this, new TextChangedEventArgs(old, value));
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
         public Color TextColor { get; set; }
@@ -249,7 +249,7 @@ namespace Xamarin.Forms
         public bool IsToggled
         {
             get => toggled;
-            set { if (toggled != value) { toggled = value; Toggled?.Invoke(this, new ToggledEventArgs(value)); } }
+            set { if (toggled != value) { toggled = value; Toggled?.Invoke(this, new ToggledEventArgs()); } }
         }
         public event EventHandler<ToggledEventArgs> Toggled;
     }
@@ -276,7 +276,7 @@ namespace Xamarin.Forms
         public bool On
         {
             get => on;
-            set { if (on != value) { on = value; OnChanged?.Invoke(this, new ToggledEventArgs(value)); } }
+            set { if (on != value) { on = value; OnChanged?.Invoke(this, new ToggledEventArgs()); } }
         }
         public event EventHandler<ToggledEventArgs> OnChanged;
     }
@@ -320,7 +320,7 @@ namespace Xamarin.Forms
         public object SelectedItem
         {
             get => selected;
-            set { if (selected != value) { selected = value; ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(value)); } }
+            set { if (selected != value) { selected = value; ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs()); } }
         }
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
@@ -356,31 +356,13 @@ namespace Xamarin.Forms
         public object Item { get; }
     }
 
-    public class SelectedItemChangedEventArgs : EventArgs
-    {
-        public SelectedItemChangedEventArgs(object selectedItem) { SelectedItem = selectedItem; }
-        public object SelectedItem { get; }
-    }
+    public class SelectedItemChangedEventArgs : EventArgs { }
 
-    public class ToggledEventArgs : EventArgs
-    {
-        public ToggledEventArgs(bool value) { Value = value; }
-        public bool Value { get; }
-    }
+    public class ToggledEventArgs : EventArgs { }
 
-    public class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
-        public string OldTextValue { get; }
-        public string NewTextValue { get; }
-    }
+    public class TextChangedEventArgs : EventArgs { }
 
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
-    }
+    public class FocusEventArgs : EventArgs { }
 
     public interface INavigation
     {
