@@ -426,7 +426,6 @@ namespace Xamarin.Forms
         public NavigationPage(Page root) { stack.Add(Adopt(root)); }
 
         public Page CurrentPage => stack[stack.Count - 1];
-        public IReadOnlyList<Page> NavigationStack => stack;
 
         public static void SetHasNavigationBar(BindableObject page, bool value) { }
 
