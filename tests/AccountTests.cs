@@ -52,6 +52,7 @@ namespace ZalsaRo.Tests
             SignIn("Secret#2024");
             Assert.Contains("alert Sign In Successful", Output);
             Assert.IsType<HomePage>(Top);
+            Assert.DoesNotContain("Password", Application.Current.Properties.Keys);
 
             Click(Top, "Account");
             var account = Assert.IsType<AccountPage>(Top);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Plugin.Media;
@@ -47,7 +48,7 @@ namespace ZalsaRo.Tests
         }
 
         [Fact]
-        public void UploadNeedsEveryRequirementACameraForLiveMediaAndAServer()
+        public void UploadNeedsEveryRequirementACameraForLiveMediaAndAServerThatTakesIt()
         {
             CrossMedia.Current.Path = Path.GetTempFileName();
             var page = Open();
@@ -65,12 +66,18 @@ namespace ZalsaRo.Tests
             Assert.False(CanUpload(page));
             Type(page, "NameEntry", "Jane Doe");
             Assert.True(CanUpload(page));
+            CrossMedia.Current.Path = null;
+            Attach(page, "Photo");
+            Assert.False(CanUpload(page));
+            CrossMedia.Current.Path = Path.GetTempFileName();
+            Attach(page, "Photo");
             Type(page, "DescriptionEntry", "Description");
             Assert.False(CanUpload(page));
             Type(page, "DescriptionEntry", "Flooded road");
 
-            Offline();
+            Environment.SetEnvironmentVariable("ZALSARO_SERVER", Server.Address + "missing");
             Click(page, "Upload");
+            Assert.DoesNotContain("Upload complete.", Output);
             Assert.Contains("alert Unsuccessful.: Upload failed.", Output);
         }
     }

@@ -68,6 +68,7 @@ namespace ZalsaRo.Pages
                 case "Cancel":
                     break;
             }
+            CheckRequirements();
 
         }
 
@@ -147,6 +148,7 @@ namespace ZalsaRo.Pages
                 try
                 {
                     var response = await clientread.PostAsync(Constants.UploadURL, uploadRequest);
+                    response.EnsureSuccessStatusCode();
                     await DisplayAlert("", "Upload complete.", "Ok");
                     await Navigation.PopAsync();
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace StoreCredentials
@@ -15,18 +16,18 @@ namespace StoreCredentials
         public void SaveCredentials(string userName, string password)
         {
             Properties[UserNameKey] = userName;
-            Properties[PasswordKey] = password;
+            SecureStorage.SetAsync(PasswordKey, password).Wait();
         }
 
         public void DeleteCredentials()
         {
             Properties.Remove(UserNameKey);
-            Properties.Remove(PasswordKey);
+            SecureStorage.Remove(PasswordKey);
         }
 
         public bool DoCredentialsExist()
         {
-            return Properties.ContainsKey(UserNameKey) && Properties.ContainsKey(PasswordKey);
+            return Properties.ContainsKey(UserNameKey) && SecureStorage.GetAsync(PasswordKey).Result != null;
         }
     }
 }
