@@ -35,8 +35,8 @@ namespace ZalsaRo.Pages
 
         private void FeedListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            var viewCell = (FeedItem)e.Item;
-            feed.ItemAppearing(viewCell);
+            var feedItem = (FeedItem)e.Item;
+            feed.ItemAppearing(feedItem);
         }
 
         protected override async void OnAppearing()

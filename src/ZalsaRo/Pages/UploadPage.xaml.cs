@@ -143,11 +143,11 @@ namespace ZalsaRo.Pages
                 uploadRequest.Add(new StringContent(UnitEntry.Text != null ? UnitEntry.Text : ""), "\"unit\"");
                 uploadRequest.Add(new StringContent(EmailEntry.Text != null ? EmailEntry.Text : ""), "\"email\"");
                 uploadRequest.Add(new StringContent(DescriptionEntry.Text != null ? DescriptionEntry.Text : ""), "\"description\"");
-                HttpClient clientread = new HttpClient();
+                HttpClient client = new HttpClient();
 
                 try
                 {
-                    var response = await clientread.PostAsync(Constants.UploadURL, uploadRequest);
+                    var response = await client.PostAsync(Constants.UploadURL, uploadRequest);
                     response.EnsureSuccessStatusCode();
                     await DisplayAlert("", "Upload complete.", "Ok");
                     await Navigation.PopAsync();
