@@ -118,7 +118,7 @@ namespace ZalsaRo.Helpers
 
             var newlyserializedList = JsonConvert.SerializeObject(notificationsList);
 
-            Application.Current.Properties["NotificationsList"] = newlyserializedList;
+            Application.Current.Properties[Constants.NotificationsListKey] = newlyserializedList;
         }
     }
 }

@@ -25,9 +25,8 @@ namespace ZalsaRo.Pages {
 
         protected sealed override async void OnAppearing() {
             base.OnAppearing();
-            ListView collection = LeadershipListView;
             var leadership = await RefreshDataAsync();
-            collection.ItemsSource = leadership;
+            LeadershipListView.ItemsSource = leadership;
             GoogleAnalytics.Current.Tracker.SendView("Leadership Page");
         }
 
